@@ -6,8 +6,6 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using tw.com.fenreren.prescription.tools.NhiAgent.util;
 using tw.com.fenreren.prescription.tools.NhiAgent.log;
-using tw.com.fenreren.prescription.tools.NhiAgent.no2;
-using tw.com.fenreren.prescription.tools.NhiAgent.nuttyUtility.socket;
 using System.Drawing;
 using tw.com.fenreren.prescription.tools.NhiAgent.nhi;
 using System.Net.Sockets;

@@ -2,6 +2,8 @@ namespace tw.com.fenreren.prescription.tools.NhiAgent.nhi
 {
     /// <summary>
     /// 存取匯入項目
+    /// Serialized as the download request body; result is never set before serialization, so it
+    /// goes out as null.
     /// </summary>
     public class CDownloadItem
     {
