@@ -14,17 +14,24 @@ namespace tw.com.fenreren.prescription.tools.NhiAgent.Tests
     {
         public class CServer : IDisposable
         {
-            private readonly CNhiWebApiServer iv_server = new CNhiWebApiServer("http://localhost:5080/");
+            public CNhiWebApiServer server = new CNhiWebApiServer("http://localhost:5080/");
 
             public CServer()
             {
-                iv_server.start();
+                server.start();
             }
 
             public void Dispose()
             {
-                iv_server.stop();
+                server.stop();
             }
+        }
+
+        private readonly CServer iv_server;
+
+        public CNhiWebApiTest(CServer p_server)
+        {
+            iv_server = p_server;
         }
 
         private const string PAT_DATA = "line 1\r\nline 2\r\n";
@@ -74,6 +81,20 @@ namespace tw.com.fenreren.prescription.tools.NhiAgent.Tests
             string[] names = context.logFactory.all.Select(l => l.name).ToArray();
             Assert.Contains("開始上傳", names);
             Assert.Contains("上傳資料完成", names);
+
+            iv_server.server.stop();
+            try
+            {
+                upload(context, file);
+                Assert.True(File.Exists(file));
+                Assert.StartsWith("上傳失敗", context.logFactory.all.Last().name);
+            }
+            finally
+            {
+                iv_server.server = new CNhiWebApiServer("http://localhost:5080/");
+                iv_server.server.start();
+                File.Delete(file);
+            }
         }
 
         [Fact]

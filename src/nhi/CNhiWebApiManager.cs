@@ -110,9 +110,12 @@ namespace tw.com.fenreren.prescription.tools.NhiAgent.nhi
             {
                 client.CancelPendingRequests();
                 client.Dispose();
-                // The source file is deleted whether the upload succeeded or failed, and any
+                // The source file is deleted only once the reply is kept in the history, and any
                 // exception from the delete or from saving the log leaves this method.
-                File.Delete(targetFilePath);
+                if (i == 6)
+                {
+                    File.Delete(targetFilePath);
+                }
                 context.logFactory.persistant();
             }
         }
