@@ -14,10 +14,16 @@ namespace tw.com.fenreren.prescription.tools.NhiAgent.Tests
     {
         public class CServer : IDisposable
         {
-            public CNhiWebApiServer server = new CNhiWebApiServer("http://localhost:5080/");
+            public CNhiWebApiServer server;
 
             public CServer()
             {
+                start();
+            }
+
+            public void start()
+            {
+                server = new CNhiWebApiServer("http://localhost:5080/");
                 server.start();
             }
 
@@ -91,8 +97,7 @@ namespace tw.com.fenreren.prescription.tools.NhiAgent.Tests
             }
             finally
             {
-                iv_server.server = new CNhiWebApiServer("http://localhost:5080/");
-                iv_server.server.start();
+                iv_server.start();
                 File.Delete(file);
             }
         }
