@@ -32,10 +32,10 @@ namespace tw.com.fenreren.prescription.tools.NhiAgent.nhi
             if ((DateTime.Now - context.nhiSign.lastSignTime).TotalHours >= 1 ||
                 string.IsNullOrEmpty(context.nhiSign.random))
             {
-                dynamic vpn = Activator.CreateInstance(Type.GetTypeFromProgID("CsHisX.nhicshisx.1"));
-                context.nhiSign.random = vpn.VPNGetRandomX();
-                context.nhiSign.signature = vpn.VPNH_SignX(context.nhiSign.random, "3", "30");
-                context.nhiSign.samid = vpn.GetSAMCardInfoInCS();
+                dynamic dynCsHis = Activator.CreateInstance(Type.GetTypeFromProgID("CsHisX.nhicshisx.1"));
+                context.nhiSign.random = dynCsHis.VPNGetRandomX();
+                context.nhiSign.signature = dynCsHis.VPNH_SignX(context.nhiSign.random, "3", "30");
+                context.nhiSign.samid = dynCsHis.GetSAMCardInfoInCS();
                 context.nhiSign.lastSignTime = DateTime.Now;
             }
             // Reaching here with no random value means the reader gave none, so nothing is sent.
@@ -52,9 +52,9 @@ namespace tw.com.fenreren.prescription.tools.NhiAgent.nhi
             item.sSamid = context.nhiSign.samid;
             // The reader returns SAM info as JSON; only the first SAM entry supplies the card id
             // and hospital id sent with the request.
-            CGetSAMCardInfoInCS j = JsonConvert.DeserializeObject<CGetSAMCardInfoInCS>(item.sSamid);
-            item.sSamid = j.SAMCardInfoInCS.SAM[0].CARD_ID;
-            item.sHospid = j.SAMCardInfoInCS.SAM[0].HOSP;
+            CGetSAMCardInfoInCS samInfo = JsonConvert.DeserializeObject<CGetSAMCardInfoInCS>(item.sSamid);
+            item.sSamid = samInfo.SAMCardInfoInCS.SAM[0].CARD_ID;
+            item.sHospid = samInfo.SAMCardInfoInCS.SAM[0].HOSP;
 
             item.sType = type;
             item.sUploadDT = DateTime.Now.ToString("yyyyMMddHHmmssfff");
@@ -63,7 +63,7 @@ namespace tw.com.fenreren.prescription.tools.NhiAgent.nhi
             // form.
             item.sPatData = CStringUtil.encodeToBase64(item.sPatData);
             
-            string s = JsonConvert.SerializeObject(item);
+            string json = JsonConvert.SerializeObject(item);
 
             HttpClient client = new HttpClient();
             // The OR keeps any protocols already enabled and adds TLS 1.0, 1.1 and 1.2 for this
@@ -74,37 +74,36 @@ namespace tw.com.fenreren.prescription.tools.NhiAgent.nhi
                 SecurityProtocolType.Tls12;
             // Step counter reported in the failure message: for example, code 2 means the POST
             // finished but reading the response body failed.
-            int i = 0;
+            int step = 0;
             try
             {
-                HttpContent content = new StringContent(s, Encoding.UTF8, "application/json");
-                i = 1;
+                HttpContent content = new StringContent(json, Encoding.UTF8, "application/json");
+                step = 1;
 
                 HttpResponseMessage response = client.PostAsync(CDictionary.URL_NHI_WEBAPI_UPLOAD, content).Result;
-                i = 2;
+                step = 2;
 
-                string t = response.Content.ReadAsStringAsync().Result;
-                i = 3;
+                string reply = response.Content.ReadAsStringAsync().Result;
+                step = 3;
 
-                CUploadReturn r = JsonConvert.DeserializeObject<CUploadReturn>(t);
-                item.result = r;
-                i = 4;
+                item.result = JsonConvert.DeserializeObject<CUploadReturn>(reply);
+                step = 4;
 
                 // The saved history record holds the request together with the service reply.
-                s = JsonConvert.SerializeObject(item);
-                i = 5;
+                json = JsonConvert.SerializeObject(item);
+                step = 5;
                 //保存中台上傳歷程
-                string p = context.config.pathHistory + "\\upload\\" + DateTime.Now.ToString("yyyyMMdd");
-                CIoUtil.checkFolder(p);
-                CIoUtil.flush(p + "\\" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".dat", s);
-                i = 6;
+                string historyFolder = context.config.pathHistory + "\\upload\\" + DateTime.Now.ToString("yyyyMMdd");
+                CIoUtil.checkFolder(historyFolder);
+                CIoUtil.flush(historyFolder + "\\" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".dat", json);
+                step = 6;
 
                 context.notifier.notify("上傳資料完成", "");
                
             }
             catch (Exception ex)
             {
-                context.notifier.notify("上傳失敗，錯誤代碼：" + i, ex.Message + ex.StackTrace);
+                context.notifier.notify("上傳失敗，錯誤代碼：" + step, ex.Message + ex.StackTrace);
             }
             finally
             {
@@ -112,7 +111,7 @@ namespace tw.com.fenreren.prescription.tools.NhiAgent.nhi
                 client.Dispose();
                 // The source file is deleted only once the reply is kept in the history, and any
                 // exception from the delete or from saving the log leaves this method.
-                if (i == 6)
+                if (step == 6)
                 {
                     File.Delete(targetFilePath);
                 }
@@ -125,41 +124,41 @@ namespace tw.com.fenreren.prescription.tools.NhiAgent.nhi
             if ((DateTime.Now - context.nhiSign.lastSignTime).TotalHours >= 1 ||
                 string.IsNullOrEmpty(context.nhiSign.samid))
             {
-                dynamic vpn = Activator.CreateInstance(Type.GetTypeFromProgID("CsHisX.nhicshisx.1"));
-                context.nhiSign.random = vpn.VPNGetRandomX();
-                context.nhiSign.signature = vpn.VPNH_SignX(context.nhiSign.random, "3", "30");
-                context.nhiSign.samid = vpn.GetSAMCardInfoInCS();
+                dynamic dynCsHis = Activator.CreateInstance(Type.GetTypeFromProgID("CsHisX.nhicshisx.1"));
+                context.nhiSign.random = dynCsHis.VPNGetRandomX();
+                context.nhiSign.signature = dynCsHis.VPNH_SignX(context.nhiSign.random, "3", "30");
+                context.nhiSign.samid = dynCsHis.GetSAMCardInfoInCS();
                 context.nhiSign.lastSignTime = DateTime.Now;
             }
 
-            CDownloadItem p = new CDownloadItem();
-            p.sClientrandom = context.nhiSign.random;
-            p.sSignature = context.nhiSign.signature;
-            p.sSamid = context.nhiSign.samid;
+            CDownloadItem item = new CDownloadItem();
+            item.sClientrandom = context.nhiSign.random;
+            item.sSignature = context.nhiSign.signature;
+            item.sSamid = context.nhiSign.samid;
 
-            CGetSAMCardInfoInCS j = JsonConvert.DeserializeObject<CGetSAMCardInfoInCS>(p.sSamid);
-            p.sSamid = j.SAMCardInfoInCS.SAM[0].CARD_ID;
-            p.sHospid = j.SAMCardInfoInCS.SAM[0].HOSP;
-            p.sType = type;
-            p.sOpcode = opcode;
+            CGetSAMCardInfoInCS samInfo = JsonConvert.DeserializeObject<CGetSAMCardInfoInCS>(item.sSamid);
+            item.sSamid = samInfo.SAMCardInfoInCS.SAM[0].CARD_ID;
+            item.sHospid = samInfo.SAMCardInfoInCS.SAM[0].HOSP;
+            item.sType = type;
+            item.sOpcode = opcode;
 
-            string s = JsonConvert.SerializeObject(p);
+            string json = JsonConvert.SerializeObject(item);
 
             HttpClient client = new HttpClient();
 
             try
             {
-                HttpContent content = new StringContent(s, Encoding.UTF8, "application/json");
+                HttpContent content = new StringContent(json, Encoding.UTF8, "application/json");
                 HttpResponseMessage response = client.PostAsync(CDictionary.URL_NHI_WEBAPI_DOWNLOADA, content).Result;
-                string t = response.Content.ReadAsStringAsync().Result;
-                CDownloadReturn r = JsonConvert.DeserializeObject<CDownloadReturn>(t);
-                p.result = r;
+                string reply = response.Content.ReadAsStringAsync().Result;
+                CDownloadReturn result = JsonConvert.DeserializeObject<CDownloadReturn>(reply);
+                item.result = result;
 
                 // Only the service reply is written to targetFilePath, overwriting it.
-                s = JsonConvert.SerializeObject(r);
-                CIoUtil.flush(targetFilePath, s);
+                json = JsonConvert.SerializeObject(result);
+                CIoUtil.flush(targetFilePath, json);
 
-                context.notifier.notify("下載資料完成", s);
+                context.notifier.notify("下載資料完成", json);
             }
             catch (Exception ex)
             {
